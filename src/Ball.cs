@@ -219,6 +219,7 @@ public class Ball : MonoBehaviour {
         // dragged.
         if (isMoving || GameManager.instance.isVictory || GameManager.instance.isGameOver || InteractiveBlock.draggingBlock > 0)
             return;
-        TouchMove();
+        if (Input.touchSupported) TouchMove();
+        else EditorMove();
     }
 }

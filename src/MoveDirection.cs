@@ -1,0 +1,1 @@
+public enum MoveDirection { None, Up, Down, Left, Right }

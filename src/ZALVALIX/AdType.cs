@@ -1,0 +1,3 @@
+namespace ZALVALIX {
+    public enum AdType { INTERSTITIAL, BANNER_BOTTOM }
+}

@@ -1,0 +1,6 @@
+namespace ZALVALIX {
+    public interface INative {
+        void Share(string shareText, string shareSubject);
+        void Vibrate(long duration);
+    }
+}

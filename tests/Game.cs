@@ -1,0 +1,42 @@
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using ZALVALIX;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the game as the example does, on a save folder of its own.</summary>
+public static class Game {
+    const BindingFlags Static = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+
+    public static void Start(string dataPath = null) {
+        Host.Reset();
+        Application.persistentDataPath = dataPath ?? Directory.CreateTempSubdirectory().FullName;
+        Reload<UI.Data>();
+        Reload<LevelManager.Data>();
+        Reload<SocialManager.Data>();
+        typeof(ScriptableSingleton<GameConfig>).GetField("_instance", Static).SetValue(null, null);
+        typeof(GameManager).GetField("firstTimeLoadGame", Static).SetValue(null, false);
+        UI.deathCount = 0;
+        Scenes.Register();
+        Host.LoadScene("Loader");
+        Host.Run(2.5f);
+    }
+
+    /// <summary>Quits, then starts again on the same save, as a new run of the program.</summary>
+    public static void Restart() {
+        Host.Quit();
+        Start(Application.persistentDataPath);
+    }
+
+    static void Reload<T>() where T : new() {
+        typeof(Serializable<T>).GetField("_instance", Static).SetValue(null, null);
+        _ = Serializable<T>.instance;
+    }
+
+    public static void Do(string command) => Program.Run(command.Split(' '));
+
+    public static T Get<T>(object target, string field) =>
+        (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+}
