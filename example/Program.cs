@@ -14,6 +14,7 @@ public static class Program {
 
     public static void Main(string[] args) {
         Host.SetTouchSupported(args.Contains("--touch"));
+        UnityEngine.Advertisements.Advertisement.fill = GoogleMobileAds.Api.MobileAds.fill = StartApp.AdSdk.fill = !args.Contains("--nofill");
         Scenes.Register();
         Host.LoadScene("Loader");
         Console.WriteLine("Loader started; commands: swipe up|down|left|right, drag X Y X2 Y2, tap Type.Method [n], key A|Escape, touches N, wait S, pause, resume, quit");
@@ -122,7 +123,7 @@ public static class Program {
         var ui = UI.instance;
         board.Append($"{ui.labelLevel.text} | time {ui.timeCounter.text} | stars {ui.StarReach + 1}");
         var open = new[] { ui.gameoverUI, ui.reviveGroup, ui.nonReviveGroup, ui.victoryUI, ui.setting }.Where(g => g.activeInHierarchy).Select(g => g.name).ToList();
-        open.AddRange(new[] { "LevelPopup", "RatingPanel", "Box(Clone)" }.SelectMany(n => Object.FindObjectsOfType<Transform>().Where(t => t.name == n))
+        open.AddRange(new[] { "LevelPopup", "RatingPanel", "NoWallAlert(Clone)", "Box(Clone)" }.SelectMany(n => Object.FindObjectsOfType<Transform>().Where(t => t.name == n))
             .Select(t => t.name == "Box(Clone)" ? $"TutorialBox{Round(t.position)}" : t.name));
         board.Append(" | open: " + (open.Count == 0 ? "-" : string.Join(", ", open)));
         if (ui.victoryUI.activeInHierarchy)

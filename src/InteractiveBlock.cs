@@ -45,7 +45,7 @@ public class InteractiveBlock : Block {
     }
 
     private void OnMouseDown() {
-        dragging = true;
+        dragging = TutorialManager.instance.IsTutorialValidMove(this);
         draggingBlock++;
 
         SetTutorialActive(false);

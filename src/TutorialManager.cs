@@ -110,10 +110,12 @@ public class TutorialManager : Singleton<TutorialManager>
 
     public void Record(Vector2 dir)
     {
+        records.Add(new TutorialAction(DirToMoveDir(dir)));
     }
 
     public void Record(Vector3 startPosition, Vector3 targetPosition)
     {
+        records.Add(new TutorialAction(startPosition, targetPosition));
     }
     #endregion
 
