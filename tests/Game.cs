@@ -1,6 +1,8 @@
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 using ZALVALIX;
 
@@ -18,6 +20,7 @@ public static class Game {
         Reload<SocialManager.Data>();
         typeof(ScriptableSingleton<GameConfig>).GetField("_instance", Static).SetValue(null, null);
         typeof(GameManager).GetField("firstTimeLoadGame", Static).SetValue(null, false);
+        typeof(ScriptableSingleton<Pool>).GetField("initialized", Static).SetValue(null, false);
         UI.deathCount = 0;
         Scenes.Register();
         Host.LoadScene("Loader");
@@ -36,6 +39,26 @@ public static class Game {
     }
 
     public static void Do(string command) => Program.Run(command.Split(' '));
+
+    /// <summary>Opens a level as the level popup's button does and lets it start.</summary>
+    public static void Play(int level) {
+        LevelManager.instance.PlayLevel(level);
+        Host.Run(0.5f);
+    }
+
+    /// <summary>What the game printed while the action ran.</summary>
+    public static string Output(System.Action action) {
+        var old = System.Console.Out;
+        var writer = new StringWriter();
+        System.Console.SetOut(writer);
+        try { action(); } finally { System.Console.SetOut(old); }
+        return writer.ToString();
+    }
+
+    public static System.Collections.Generic.List<GameObject> Children(Transform parent) =>
+        System.Linq.Enumerable.Range(0, parent.childCount).Select(i => parent.GetChild(i).gameObject).ToList();
+
+    public static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
 
     public static T Get<T>(object target, string field) =>
         (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
