@@ -22,6 +22,7 @@ public static class Game {
         typeof(GameManager).GetField("firstTimeLoadGame", Static).SetValue(null, false);
         typeof(ScriptableSingleton<Pool>).GetField("initialized", Static).SetValue(null, false);
         UI.deathCount = 0;
+        Fill(true);
         Scenes.Register();
         Host.LoadScene("Loader");
         Host.Run(2.5f);
@@ -31,6 +32,17 @@ public static class Game {
     public static void Restart() {
         Host.Quit();
         Start(Application.persistentDataPath);
+    }
+
+    /// <summary>Turns the ad stand-ins' fill on or off; on, every ad is loaded again.</summary>
+    public static void Fill(bool on) {
+        UnityEngine.Advertisements.Advertisement.fill = GoogleMobileAds.Api.MobileAds.fill = StartApp.AdSdk.fill = on;
+        if (!on || UnityAds.isVideoAvaiable && UnityAds.isRewardVideoAvaiable && AdMob.interstitialAd.IsLoaded() && AdMob.rewardVideoAds.IsLoaded()) return;
+        UnityEngine.Advertisements.Advertisement.Load("video");
+        UnityEngine.Advertisements.Advertisement.Load("rewardedVideo");
+        var request = new GoogleMobileAds.Api.AdRequest.Builder().Build();
+        AdMob.interstitialAd.LoadAd(request);
+        AdMob.rewardVideoAds.LoadAd(request, "rewarded");
     }
 
     static void Reload<T>() where T : new() {
