@@ -176,7 +176,6 @@ namespace UnityEngine {
 
         internal static void Frame(float dt) {
             frame++;
-            Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
             Time.realtimeSinceStartup += dt;
