@@ -282,11 +282,7 @@ public class JobTests {
         AdMob.Show(AdType.BANNER_BOTTOM);
         Monetization.Show(AdType.BANNER_BOTTOM);
         UI.Data.instance.isRemoveAds = true;
-        try {
-            Assert.Contains("[AdMob] banner hidden", Output(() => Play(0)));
-        } finally {
-            UI.Data.instance.isRemoveAds = false;
-        }
+        Assert.Contains("[AdMob] banner hidden", Output(() => Play(0)));
     }
 
     [Fact]

@@ -87,7 +87,7 @@ namespace UnityEngine {
     }
 
     public class Rigidbody : Component {
-        public Vector3 position { get => transform.position; set => transform.position = value; }
+        public Vector3 position => transform.position;
         public void MovePosition(Vector3 p) => transform.position = p;
     }
 
@@ -121,8 +121,7 @@ namespace UnityEngine {
     }
 
     public class ParticleSystem : Component {
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
+        public void Play() { }
     }
 
     public class CanvasGroup : Component {
@@ -138,7 +137,6 @@ namespace UnityEngine {
         float until;
         public AudioClip clip;
         public bool loop, mute;
-        public float volume = 1;
         public bool isPlaying => loop && until > 0 || Time.realtimeSinceStartup < until;
         public void Play() => until = clip == null ? 0 : Time.realtimeSinceStartup + clip.length;
         public void PlayOneShot(AudioClip clip, float volumeScale = 1) {

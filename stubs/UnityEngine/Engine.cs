@@ -36,7 +36,6 @@ namespace UnityEngine {
         }
 
         internal static void Fail(Exception e) {
-            Host.exceptions.Add(e);
             Console.WriteLine("Exception: " + e);
         }
 
@@ -231,7 +230,6 @@ namespace UnityEngine {
 
     /// <summary>The host's side of the engine: what the example and the tests drive.</summary>
     public static class Host {
-        public static readonly List<Exception> exceptions = new List<Exception>();
         public static event Action lateUpdate;
         internal static void RaiseLateUpdate() => lateUpdate?.Invoke();
 
@@ -285,7 +283,6 @@ namespace UnityEngine {
             Time.timeScale = 1;
             Input.touches = new Touch[0];
             Input.held = false;
-            exceptions.Clear();
         }
 
         static IEnumerable<GameObject> SelfAndChildren(this GameObject go) =>

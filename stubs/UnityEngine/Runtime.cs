@@ -124,7 +124,6 @@ namespace UnityEngine {
     /// <summary>Fields only, as Unity's: public and [SerializeField] fields, enums as numbers.</summary>
     public static class JsonUtility {
         public static string ToJson(object obj) => Write(obj, obj.GetType())?.ToJsonString();
-        public static T FromJson<T>(string json) => (T)Read(JsonNode.Parse(json), typeof(T), null);
         public static void FromJsonOverwrite(string json, object target) => Read(JsonNode.Parse(json), target.GetType(), target);
 
         static bool IsList(Type t) => t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
