@@ -246,7 +246,7 @@ public class UI : Singleton<UI>
         }
 
         // Revive is offered only when a rewarded video is ready from either provider.
-        bool hasAds = Monetization.isRewardVideoAvaiable || ZALVALIX.StartApp.instance.rewardedVideo.IsReady();
+        bool hasAds = Monetization.isRewardVideoAvaiable || ZALVALIX.StartApp.instance.rewardedVideo?.IsReady() == true;
 
         nonReviveGroup.SetActive(!hasAds);
         reviveGroup.SetActive(hasAds);

@@ -296,7 +296,6 @@ public class JobTests {
         var rewarded = false;
         startApp.ShowRewardedVideo(() => rewarded = true);
         Assert.True(rewarded && startApp.rewardedVideo.IsReady());
-        startApp.banner = new StartApp.BannerAd();
         Assert.Contains("banner shown", Output(startApp.ShowBanner));
         Assert.Contains("banner hidden", Output(startApp.HideBanner));
         Assert.Contains("back pressed", Output(() => Do("key Escape")));

@@ -74,6 +74,23 @@ public class RulesTests {
     }
 
     [Fact]
+    public void GameOverWithAdsRemovedAndNoVideoRestartsWithoutRevive() {
+        Start();
+        UI.Data.instance.isRemoveAds = true;
+        Restart();
+        Assert.Null(ZALVALIX.StartApp.instance.banner);
+        Fill(false);
+        Monetization.ShowRewardVideo(null);
+        Monetization.ShowRewardVideo(null);
+        Host.Run(30);
+        var ui = UI.instance;
+        Assert.True(ui.gameoverUI.activeSelf && ui.nonReviveGroup.activeSelf && !ui.reviveGroup.activeSelf);
+        var first = GameManager.instance;
+        Host.Run(10.5f);
+        Assert.NotSame(first, GameManager.instance);
+    }
+
+    [Fact]
     public void StarsCountFromTheirIndices() {
         Start();
         Do("swipe right");

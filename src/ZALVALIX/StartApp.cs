@@ -31,6 +31,9 @@ namespace ZALVALIX {
 
             CreateInterstitial();
             CreateVideo();
+            if (usingBanner) {
+                banner = AdSdk.Instance.CreateBanner();
+            }
         }
 
         public void RemoveAds() {

@@ -13,6 +13,8 @@ namespace StartApp {
 
         public InterstitialAd CreateInterstitial() => new InterstitialAd();
 
+        public BannerAd CreateBanner() => new BannerAd();
+
         public void OnBackPressed() => Debug.Log("[StartApp] back pressed");
     }
 

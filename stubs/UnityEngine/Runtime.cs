@@ -65,8 +65,10 @@ namespace UnityEngine {
         public static bool isPlaying => true;
         public static string version { get; set; } = "1.0";
         public static string identifier { get; set; } = "com.example.game";
-        public static string persistentDataPath { get; set; } =
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Assembly-CSharp");
+        // Outside the working folder even where the user's data folder is unknown (no HOME).
+        public static string persistentDataPath { get; set; } = Path.Combine(
+            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) is { Length: > 0 } folder ? folder : Path.GetTempPath(),
+            "Assembly-CSharp");
         public static event Action quitting;
         public static event Action<bool> focusChanged;
         internal static void RaiseQuitting() => quitting?.Invoke();
