@@ -117,6 +117,12 @@ public class Ball : MonoBehaviour {
         // unmoveable blocks.
         var ray = new Ray(transform.position.set(z: 0), direction);
         if (Physics.Raycast(ray, out var raycastHit)) {
+            var isCircleBlock = raycastHit.collider.GetComponent<CircleBlock>() != default;
+            if (!isCircleBlock) {
+                // Ordinary walls stop the ball one tile short, so a wall closer than 1.1 means no
+                // room to move.
+                if (Vector2.Distance(transform.position, raycastHit.collider.transform.position) < 1.1f) return;
+            } else if (Vector2.Distance(transform.position, raycastHit.collider.transform.position) < 0.1f) return;
             if (eventSender == this) {
                 if (TutorialManager.instance.isTutorialStarted) {
                     TutorialManager.instance.HideTutorial();
@@ -127,12 +133,6 @@ public class Ball : MonoBehaviour {
                     TutorialManager.instance.Record(direction);
                 }
             }
-            var isCircleBlock = raycastHit.collider.GetComponent<CircleBlock>() != default;
-            if (!isCircleBlock) {
-                // Ordinary walls stop the ball one tile short, so a wall closer than 1.1 means no
-                // room to move.
-                if (Vector2.Distance(transform.position, raycastHit.collider.transform.position) < 1.1f) return;
-            } else if (Vector2.Distance(transform.position, raycastHit.collider.transform.position) < 0.1f) return;
             Corountine.Invoke(MoveToCollider(raycastHit.collider.transform.position, direction, isCircleBlock), this);
         } else {
             // Nothing in that direction shows an alert two units ahead of the ball.

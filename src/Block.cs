@@ -129,9 +129,9 @@ public class Block : MonoBehaviour {
     [Sirenix.OdinInspector.Button]
     private void SwitchSplat() {
         splat = !splat;
-        // Lowers the count on every toggle, including unsplatting.
+        // Splatting lowers the count and unsplatting raises it again.
         if (Application.isPlaying)
-            GameManager.instance.splatCount--;
+            GameManager.instance.splatCount += splat ? -1 : 1;
     }
 
     public void TrySplat() {

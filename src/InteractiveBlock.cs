@@ -86,7 +86,8 @@ public class InteractiveBlock : Block {
     public Vector3 startPosition { get; set; }
 
     /// <summary>
-    /// Records the spawn position so OnMouseUp can tell whether the block actually moved.
+    /// Records the position a drag starts from, the spawn point until OnMouseUp moves it on, so
+    /// OnMouseUp can tell whether the block actually moved.
     /// </summary>
     protected override void Start() {
         base.Start();
@@ -259,6 +260,7 @@ public class InteractiveBlock : Block {
             }
         }
 
+        startPosition = transform.position;
         draggingBlock--;
         dragging = false;
         lastMousePos = Vector3.zero;

@@ -458,6 +458,7 @@ public class UI : Singleton<UI>
     public void RestartLevel()
     {
         Audio.Play(AudioList.Btn);
+        Serializable<LevelManager.Data>.instance.currentLevel = GameManager.instance.level;
         SceneManager.LoadScene("Level_" + GameManager.instance.level);
     }
 

@@ -184,6 +184,11 @@ public class JobTests {
         Do("tap UI.RestartLevel");
         Assert.Equal(1, UI.deathCount);
         Assert.NotNull(Find<InteractiveBlock>());
+        LevelManager.Data.instance.levelDatas.AddRange(new[] { new Level.Data(), new Level.Data() });
+        Do("tap UI.SkipLevel");
+        Host.Run(1);
+        Do("tap UI.RestartLevel");
+        Assert.Equal(2, GameManager.instance.level);
         LevelManager.Data.instance.currentLevel = 1;
         Do("tap UI.NextLevel");
         Assert.NotNull(Find<CircleBlock>());
@@ -308,7 +313,7 @@ public class JobTests {
         Assert.Contains("startActivity", shared);
         Assert.Contains("vibrate(500)", Output(() => Scripton<AndroidNative>.instance.Vibrate(500)));
         Assert.Contains("Text: Paint it, Subject: Share", Output(() => Scripton<EditorNative>.instance.Share("Paint it", "Share")));
-        Assert.Contains("IOS SHARE", Output(() => new iOSNative().Share("Paint it")));
+        Assert.Contains("IOS SHARE", Output(() => iOSNative.instance.Share("Paint it")));
     }
 
     [Fact]

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace ZALVALIX
 {
-    public sealed class iOSNative : Scripton<AndroidNative>, INative
+    public sealed class iOSNative : Scripton<iOSNative>, INative
     {
         public void Share(string shareText, string shareSubject = "")
         {
