@@ -219,7 +219,7 @@ public class InteractiveBlock : Block {
             }
 
             Vector3 p = camera.ScreenToWorldPoint(Input.mousePosition);
-            Vector3 buf = (p - transform.position).round(true, true, true);
+            Vector3 offset = (p - transform.position).round(true, true, true);
             bool validMove = false;
             switch (axis) {
                 case Axis.Horizontal:
@@ -231,9 +231,9 @@ public class InteractiveBlock : Block {
                 case Axis.Square:
                     // Square blocks follow the dominant axis of the rounded offset; on a tie
                     // neither action runs.
-                    if (Mathf.Abs(buf.y) < Mathf.Abs(buf.x)) {
+                    if (Mathf.Abs(offset.y) < Mathf.Abs(offset.x)) {
                         ActionHorizontal(p);
-                    } else if (Mathf.Abs(buf.y) > Mathf.Abs(buf.x)) {
+                    } else if (Mathf.Abs(offset.y) > Mathf.Abs(offset.x)) {
                         ActionVertical(p);
                     }
                     break;

@@ -54,8 +54,8 @@ public class MapGeneration : MonoBehaviour {
         for (int i = 0; i < width; i++) {
             for (int j = 0; j < height; j++) {
                 var block = blocks[i, j];
-                bool hasNoneBlockNeighbour = IsAnyWalkableNeighbour(blocks, i, j);
-                if (!hasNoneBlockNeighbour) {
+                bool hasWalkableNeighbour = IsAnyWalkableNeighbour(blocks, i, j);
+                if (!hasWalkableNeighbour) {
                     DestroyImmediate(block.gameObject);
                 }
             }

@@ -20,14 +20,14 @@ public class MusicButton : MonoBehaviour {
     /// Subscribes only while enabled, so hidden buttons don't get updates.
     /// </summary>
     private void OnEnable() {
-        ZALVALIX.Audio.onMusicStateChanged += Audio_OnSoundStateChanged;
+        ZALVALIX.Audio.onMusicStateChanged += Audio_OnMusicStateChanged;
     }
 
     private void OnDisable() {
-        ZALVALIX.Audio.onMusicStateChanged -= Audio_OnSoundStateChanged;
+        ZALVALIX.Audio.onMusicStateChanged -= Audio_OnMusicStateChanged;
     }
 
-    private void Audio_OnSoundStateChanged(bool obj) {
-        musicOn.SetActive(obj);
+    private void Audio_OnMusicStateChanged(bool isOn) {
+        musicOn.SetActive(isOn);
     }
 }

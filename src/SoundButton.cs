@@ -24,7 +24,7 @@ public class SoundButton : MonoBehaviour {
         ZALVALIX.Audio.onSoundStateChanged -= Audio_OnSoundStateChanged;
     }
 
-    private void Audio_OnSoundStateChanged(bool obj) {
-        soundOn.SetActive(obj);
+    private void Audio_OnSoundStateChanged(bool isOn) {
+        soundOn.SetActive(isOn);
     }
 }

@@ -183,10 +183,10 @@ public class TutorialManager : Singleton<TutorialManager>
         targetImage.transform.position = targetStep.targetPosition.set(z: helpingBox.transform.position.z);
         startImage.transform.position = targetStep.startPosition.set(z: helpingBox.transform.position.z);
 
-        var block = FindObjectsOfType<InteractiveBlock>().ToList();
+        var blocks = FindObjectsOfType<InteractiveBlock>().ToList();
         // Picks the first block within 0.1 units of the recorded start; throws if no block is
         // there.
-        var currentBlock = block.Where(bx => Vector2.Distance(bx.transform.position, targetStep.startPosition) < 0.1f).ToList()[0];
+        var currentBlock = blocks.Where(bx => Vector2.Distance(bx.transform.position, targetStep.startPosition) < 0.1f).ToList()[0];
         // Parenting the start box to the block makes it follow the block while dragged.
         startImage.transform.parent = currentBlock.transform;
         tutorialHelpers.AddRange(new GameObject[] { startImage, targetImage });
@@ -215,7 +215,7 @@ public class TutorialManager : Singleton<TutorialManager>
             case TutorialType.DragBlock:
                 LoadHelpingBoxes();
                 break;
-            case TutorialType.MoveBlock:
+            case TutorialType.MoveBall:
                 LoadHelpingArrows();
                 break;
         }
@@ -279,8 +279,8 @@ public class TutorialManager : Singleton<TutorialManager>
             dir == Vector2.up ? MoveDirection.Up : MoveDirection.Down;
 
         var step = tutorial.steps[currentStep];
-        // The move is accepted only when the current step is a MoveBlock in the same direction.
-        bool isCurrentStepValid = tutorial.steps[currentStep].type == TutorialType.MoveBlock && tutorialDir == step.moveDirection;
+        // The move is accepted only when the current step is a MoveBall in the same direction.
+        bool isCurrentStepValid = tutorial.steps[currentStep].type == TutorialType.MoveBall && tutorialDir == step.moveDirection;
 
         return isCurrentStepValid;
     }

@@ -107,21 +107,21 @@ public class UI : Singleton<UI>
 
     }
 
-    private void GameManager_OnTimerStep(int obj)
+    private void GameManager_OnTimerStep(int step)
     {
         // Displays seconds left as time - 1 - step, never below zero.
-        timeCounter.text = (Singleton<GameManager>.instance.time - 1 - obj).clamp(0, float.MaxValue).ToString();
+        timeCounter.text = (Singleton<GameManager>.instance.time - 1 - step).clamp(0, float.MaxValue).ToString();
         UpdateStars();
     }
 
-    private void Audio_OnSoundStateChanged(bool obj)
+    private void Audio_OnSoundStateChanged(bool isOn)
     {
-        sound.sprite = obj == false ? soundOff : soundOn;
+        sound.sprite = isOn == false ? soundOff : soundOn;
     }
 
-    private void Audio_OnMusicStateChanged(bool obj)
+    private void Audio_OnMusicStateChanged(bool isOn)
     {
-        music.sprite = obj == false ? musicOff : musicOn;
+        music.sprite = isOn == false ? musicOff : musicOn;
     }
 
     IEnumerator GetHelp ()

@@ -25,11 +25,11 @@ namespace ZALVALIX
 
         public void Vibrate(long duration)
         {
-            var unity1 = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            var currentActivity = unity1.GetStatic<AndroidJavaObject>("currentActivity");
-            var javaObject1 = currentActivity.Call<AndroidJavaObject>("getSystemService", "vibrator");
+            var unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            var currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
+            var vibrator = currentActivity.Call<AndroidJavaObject>("getSystemService", "vibrator");
             // Android's vibrate(long) takes milliseconds, so 500 gives half a second.
-            javaObject1.Call("vibrate", duration);
+            vibrator.Call("vibrate", duration);
         }
     }
 }

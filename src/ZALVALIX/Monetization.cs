@@ -144,8 +144,8 @@ namespace ZALVALIX
                         break;
 
                     case AdNetwork.Admob:
-                        var result2 = AdMob.Show(types);
-                        if (result2)
+                        var adMobResult = AdMob.Show(types);
+                        if (adMobResult)
                         {
                             if (instance.showKRLog)
                                 Debug.Log($"Call [Show(params AdType[] types)] successful with network: {AdNetwork.Admob}");
@@ -209,8 +209,8 @@ namespace ZALVALIX
                         break;
 
                     case AdNetwork.Admob:
-                        var result2 = AdMob.Show(AdType.INTERSTITIAL);
-                        if (result2)
+                        var adMobResult = AdMob.Show(AdType.INTERSTITIAL);
+                        if (adMobResult)
                         {
                             if (instance.showKRLog)
                                 Debug.Log($"Call [ShowVideo()] successful with network: {AdNetwork.Admob}");
