@@ -148,7 +148,7 @@ public class Ball : MonoBehaviour {
         lastPos = lastPos.set(z: 0);
         newPos = newPos.set(z: 0);
         for (var i = accurate - 1; i >= 0; i--) {
-            var midPos = Vector3.Lerp(lastPos, newPos, ((float)i) / accurate);
+            var midPos = Vector3.Lerp(lastPos, newPos, (float)i / accurate);
             ApplyPhysics(midPos);
         }
     }
@@ -178,16 +178,13 @@ public class Ball : MonoBehaviour {
             // toward the target.
             transform.position = Vector3.Lerp(transform.position, target, t);
 
-            Interpolation(prevPos, transform.position,  ScriptableSingleton<GameConfig>.instance.data.ballPhysicAccurate);
-            
-            
+            Interpolation(prevPos, transform.position, ScriptableSingleton<GameConfig>.instance.data.ballPhysicAccurate);
+
             // Ends early once within 0.1, so the loop also stops when t has not reached 1.
             if (Vector3.Distance(transform.position, target) < 0.1f) {
-                    
-                    break;
-                }
-                
-            
+                break;
+            }
+
             yield return new WaitForEndOfFrame();
         }
         if (isCircleBlock) {

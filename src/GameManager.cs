@@ -115,7 +115,7 @@ public class GameManager : Singleton<GameManager> {
         }
     }
 
-        void Update() {
+    void Update() {
         if (isVictory || isGameOver) return;
         currentTime += Time.deltaTime;
         onTimerChanged?.Invoke(currentTime, time);

@@ -220,7 +220,6 @@ public class InteractiveBlock : Block {
 
             Vector3 p = camera.ScreenToWorldPoint(Input.mousePosition);
             Vector3 offset = (p - transform.position).round(true, true, true);
-            bool validMove = false;
             switch (axis) {
                 case Axis.Horizontal:
                     ActionHorizontal(p);

@@ -64,7 +64,7 @@ public class MapGeneration : MonoBehaviour {
         var f = total;
         var t = 250;
         for (int i = 0; i < t; i++) {
-            total = Mathf.Lerp(f, total, (float)i / (float)t);
+            total = Mathf.Lerp(f, total, (float)i / t);
         }
     }
 

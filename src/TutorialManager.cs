@@ -124,9 +124,8 @@ public class TutorialManager : Singleton<TutorialManager>
     /// </summary>
     Vector2 MoveDirToDir(MoveDirection dir)
     {
-        Vector2 result = dir == MoveDirection.Up ? Vector2.up : dir == MoveDirection.Down ? Vector2.down :
+        return dir == MoveDirection.Up ? Vector2.up : dir == MoveDirection.Down ? Vector2.down :
             dir == MoveDirection.Left ? Vector2.left : Vector2.right;
-        return result;
     }
 
     /// <summary>
@@ -135,9 +134,8 @@ public class TutorialManager : Singleton<TutorialManager>
     /// </summary>
     MoveDirection DirToMoveDir(Vector2 dir)
     {
-        MoveDirection result = dir == Vector2.up ? MoveDirection.Up : dir == Vector2.down ? MoveDirection.Down :
+        return dir == Vector2.up ? MoveDirection.Up : dir == Vector2.down ? MoveDirection.Down :
             dir == Vector2.left ? MoveDirection.Left : MoveDirection.Right;
-        return  result;
     }
 
     /// <summary>
@@ -209,8 +207,7 @@ public class TutorialManager : Singleton<TutorialManager>
         if (IsTutorialCompleted)
             return;
 
-        var cStep = tutorial.steps[currentStep];
-        switch (cStep.type)
+        switch (tutorial.steps[currentStep].type)
         {
             case TutorialType.DragBlock:
                 LoadHelpingBoxes();
@@ -280,9 +277,7 @@ public class TutorialManager : Singleton<TutorialManager>
 
         var step = tutorial.steps[currentStep];
         // The move is accepted only when the current step is a MoveBall in the same direction.
-        bool isCurrentStepValid = tutorial.steps[currentStep].type == TutorialType.MoveBall && tutorialDir == step.moveDirection;
-
-        return isCurrentStepValid;
+        return step.type == TutorialType.MoveBall && tutorialDir == step.moveDirection;
     }
 
     // Check validly tutorial (check after validly gameplay move)
@@ -294,7 +289,6 @@ public class TutorialManager : Singleton<TutorialManager>
         var step = tutorial.steps[currentStep];
         // A drag is accepted only when the current step is a DragBlock and the block started
         // within 0.1 units of the recorded start.
-        bool isCurrentStepValid = step.type == TutorialType.DragBlock && Vector2.Distance(tutorial.steps[currentStep].startPosition, interactiveBlock.startPosition) < 0.1f;
-        return isCurrentStepValid;
+        return step.type == TutorialType.DragBlock && Vector2.Distance(step.startPosition, interactiveBlock.startPosition) < 0.1f;
     }
 }

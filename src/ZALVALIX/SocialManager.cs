@@ -83,7 +83,6 @@ namespace ZALVALIX {
         /// </summary>
         private void OnApplicationPause(bool status) {
             if (status) {
-                DateTime curentTime = System.DateTime.Now;
                 NotificationManager.CancelAll();
                 TimeSpan toSend = TimeSpan.FromMinutes(notificationTime);
                 NotificationManager.SendWithAppIcon(toSend,

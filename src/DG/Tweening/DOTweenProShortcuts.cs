@@ -18,12 +18,11 @@ namespace DG.Tweening
     public static class DOTweenProShortcuts
     {
         /// <summary>
-        /// Creates a SpiralPlugin once when the class is first touched; the local is not kept.
+        /// Creates a SpiralPlugin once when the class is first touched; the instance is not kept.
         /// </summary>
         static DOTweenProShortcuts()
         {
-            SpiralPlugin plugin;
-            plugin = new SpiralPlugin();
+            new SpiralPlugin();
         }
 
         public static Tweener DOSpiral(this Transform target, float duration, Vector3? axis = null, SpiralMode mode = SpiralMode.Expand, float speed = 1f, float frequency = 10f, float depth = 0f, bool snapping = false)
@@ -41,9 +40,7 @@ namespace DG.Tweening
             }
             // Tweens localPosition, so the spiral is relative to the parent; the tween is tagged
             // with the Transform for target-based kill or lookup.
-            TweenerCore<Vector3, Vector3, SpiralOptions> core = DOTween.To<Vector3, Vector3, SpiralOptions>(SpiralPlugin.Get(), () => target.localPosition, delegate (Vector3 x) {
-                target.localPosition = x;
-            }, axis.Value, duration).SetTarget<TweenerCore<Vector3, Vector3, SpiralOptions>>(target);
+            TweenerCore<Vector3, Vector3, SpiralOptions> core = DOTween.To(SpiralPlugin.Get(), () => target.localPosition, x => target.localPosition = x, axis.Value, duration).SetTarget(target);
             // Spiral settings live in plugOptions and are set after creation, before the tween
             // first updates.
             core.plugOptions.mode = mode;
@@ -66,7 +63,7 @@ namespace DG.Tweening
             }
             // Reads world position and writes through MovePosition, so the motion goes through the
             // physics body rather than the Transform.
-            TweenerCore<Vector3, Vector3, SpiralOptions> core = DOTween.To<Vector3, Vector3, SpiralOptions>(SpiralPlugin.Get(), new DOGetter<Vector3>(() => target.position), new DOSetter<Vector3>(target.MovePosition), axis.Value, duration).SetTarget<TweenerCore<Vector3, Vector3, SpiralOptions>>(target);
+            TweenerCore<Vector3, Vector3, SpiralOptions> core = DOTween.To(SpiralPlugin.Get(), () => target.position, target.MovePosition, axis.Value, duration).SetTarget(target);
             core.plugOptions.mode = mode;
             core.plugOptions.speed = speed;
             core.plugOptions.frequency = frequency;
