@@ -7,13 +7,13 @@ using Xunit;
 using ZALVALIX;
 using static Game;
 
-/// <summary>One test a job of JOBS.md, played through the example's scenes and input.</summary>
+/// <summary>One test a job of the game, played through the example's scenes and input.</summary>
 public class JobTests {
     const System.Reflection.BindingFlags Flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
     static Vector3 BallAt => Find<Ball>().transform.position;
 
     [Fact]
-    public void J01_BootOpensTheSavedLevelAndDropsTheLoader() {
+    public void BootOpensTheSavedLevelAndDropsTheLoader() {
         Start();
         Assert.Equal(0, GameManager.instance.level);
         LevelManager.Data.instance.currentLevel = 2;
@@ -27,7 +27,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J02_SwipeSlidesToTheWallPaintingTheWay() {
+    public void SwipeSlidesToTheWallPaintingTheWay() {
         Start();
         Do("swipe right");
         Assert.True(BallAt == new Vector3(5, 1));
@@ -45,7 +45,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J03_DragBlockFollowsThePointerUntilStopped() {
+    public void DragBlockFollowsThePointerUntilStopped() {
         Start();
         Play(2);
         var block = Find<InteractiveBlock>();
@@ -58,7 +58,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J04_TimerCountsDownAndEndsTheLevel() {
+    public void TimerCountsDownAndEndsTheLevel() {
         Start();
         var ui = UI.instance;
         Host.Run(10);
@@ -75,7 +75,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J05_WinSavesTheRecordAndUnlocksTheNextLevel() {
+    public void WinSavesTheRecordAndUnlocksTheNextLevel() {
         Start();
         Do("swipe right");
         Do("swipe up");
@@ -96,7 +96,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J06_GameOverOffersReviveThenRestarts() {
+    public void GameOverOffersReviveThenRestarts() {
         Start();
         Host.Run(30);
         var ui = UI.instance;
@@ -116,7 +116,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J07_HelpPaintsTheRestThroughAVideoOncePerScene() {
+    public void HelpPaintsTheRestThroughAVideoOncePerScene() {
         Start();
         var shown = Output(() => Do("tap UI.SkipLevel"));
         Assert.Contains("video shown", shown);
@@ -127,7 +127,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J08_LevelPopupListsLevelsAndPlaysOpenOnes() {
+    public void LevelPopupListsLevelsAndPlaysOpenOnes() {
         Start();
         LevelManager.Data.instance.levelDatas[0].stars = 1;
         Do("tap UI.OpenLevel");
@@ -148,7 +148,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J09_SettingsPauseAndKeepTheAudioSwitches() {
+    public void SettingsPauseAndKeepTheAudioSwitches() {
         Start();
         var ui = UI.instance;
         Do("tap UI.OpenSetting");
@@ -174,7 +174,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J10_RestartButtonsLoadTheirLevels() {
+    public void RestartButtonsLoadTheirLevels() {
         Start();
         Play(2);
         Host.Run(6);
@@ -195,7 +195,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J11_TutorialLetsOnlyItsStepThrough() {
+    public void TutorialLetsOnlyItsStepThrough() {
         Start();
         var arrow = Object.FindObjectsOfType<Transform>().Single(t => t.name == "Arrow(Clone)");
         Assert.True(arrow.position == new Vector3(2, 1, -1));
@@ -210,7 +210,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J12_RatingAfterNineWins() {
+    public void RatingAfterNineWins() {
         Start();
         UI.Data.instance.winTime = 9;
         Play(0);
@@ -224,7 +224,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J13_ReminderWhileInTheBackground() {
+    public void ReminderWhileInTheBackground() {
         Start();
         Do("pause");
         Assert.Single(NotificationManager.pending);
@@ -234,7 +234,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J14_OldSaveLevelAndVersionAreCarriedOver() {
+    public void OldSaveLevelAndVersionAreCarriedOver() {
         Start();
         UI.Data.instance.level = 4;
         UI.Data.instance.gameVersion = "0.9";
@@ -247,7 +247,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J15_PurchaseButtonShowsOncePriced() {
+    public void PurchaseButtonShowsOncePriced() {
         Start();
         Do("tap UI.OpenSetting");
         var iap = Find<IAPValidate>();
@@ -259,7 +259,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J16_ThreeFingersPlayARewardedVideo() {
+    public void ThreeFingersPlayARewardedVideo() {
         Start();
         var test = Find<VideoRewardTest>();
         Do("touches 3");
@@ -267,7 +267,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J17_CameraKeepsItsViewOnNarrowScreens() {
+    public void CameraKeepsItsViewOnNarrowScreens() {
         Start();
         var camera = Camera.main;
         Assert.Equal(9 / 16f, camera.aspect);
@@ -282,7 +282,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J18_NoBannerWhenAdsAreRemoved() {
+    public void NoBannerWhenAdsAreRemoved() {
         Start();
         AdMob.Show(AdType.BANNER_BOTTOM);
         Monetization.Show(AdType.BANNER_BOTTOM);
@@ -291,7 +291,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J19_StartAppShowsAndReloadsItsAds() {
+    public void StartAppShowsAndReloadsItsAds() {
         Start();
         var startApp = ZALVALIX.StartApp.instance;
         var first = startApp.interstitialAd;
@@ -307,7 +307,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J20_NativeReachesTheAndroidBridge() {
+    public void NativeReachesTheAndroidBridge() {
         var shared = Output(() => Scripton<Native>.instance.Share("Paint it", "Share"));
         Assert.Contains("[Android] android.content.Intent.putExtra(android.content.Intent.EXTRA_TEXT, Paint it)", shared);
         Assert.Contains("startActivity", shared);
@@ -317,7 +317,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J21_PoolsTrackRunningObjects() {
+    public void PoolsTrackRunningObjects() {
         Start();
         var manager = PoolManager.instance;
         var pooled = Children(manager.transform);
@@ -335,7 +335,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J22_SpiralMovesRoundTheAxis() {
+    public void SpiralMovesRoundTheAxis() {
         Start();
         var go = new GameObject("Spiral");
         var body = new GameObject("Body").AddComponent<Rigidbody>();
@@ -351,7 +351,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J23_GenerateMapBuildsBlocksFromTheSprite() {
+    public void GenerateMapBuildsBlocksFromTheSprite() {
         Start();
         var generation = Find<MapGeneration>();
         var texture = new Texture2D(3, 1);
@@ -368,7 +368,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J24_MapToolsTidyTheBlocks() {
+    public void MapToolsTidyTheBlocks() {
         Start();
         var ball = Find<Ball>();
         ball.transform.position = new Vector3(1.4f, 0.8f);
@@ -393,7 +393,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J25_RecordedMovesBecomeTheLevelsTutorial() {
+    public void RecordedMovesBecomeTheLevelsTutorial() {
         Start();
         Play(2);
         Do("swipe right");
